@@ -12,6 +12,7 @@ namespace ASTRO.CMDBLL.SpecialLogic
     using Pritatro.CommonCPS.Server.CommonDBConstants;
     using ASTRO.RadioFeatures.Utility;
     using Pritatro.Common.Communication.CommonUtil;
+    using ProductFamily = Pritatro.CommonCPS.Server.CommonDBConstants.ProductFamily;
 
     public class PCIValidator
     {
