@@ -12,6 +12,9 @@ namespace ASTRO.CMDBLL.SpecialLogic.Tests
             Host.RadioFile radio = Sample.Load();
             SpecialLogicManager manager = new SpecialLogicManager();
             AstroDeviceInfo copy = new AstroDeviceInfo();
+            radio.DeviceInfo.ESN = new byte[] { 0x01, 0xAB };
+            radio.DeviceInfo.DspVersion = "R08.10.00";
+            radio.DeviceInfo.OptionBoardName = "LTE Option Board";
 
             manager.UpdateField_DeviceInfoToDoc(radio.DeviceInfo, radio.Document);
             manager.UpdateField_DocToDeviceInfo(copy, radio.Document);
@@ -38,11 +41,13 @@ namespace ASTRO.CMDBLL.SpecialLogic.Tests
             Host.RadioFile radio = Sample.Load();
             BL.Core.Interface.IRecord deviceInfoRecord = radio.Document.CurRadio.GetRecSetFromSelf("DeviceInfo")[0];
             deviceInfoRecord.GetField("RadInfoGeneralBootloaderVersion_A7567").SetFieldValue("N/A");
+            deviceInfoRecord.GetField("RadInfoGeneralElectronicSerialNumber_A41744").SetFieldValue(string.Empty);
 
             new SpecialLogicManager().UpdateField_DocToDeviceInfo(radio.DeviceInfo, radio.Document);
 
             Assert.Null(radio.DeviceInfo.BootloaderVersion);
             Assert.Null(radio.DeviceInfo.ESN);
+            Assert.Equal("R08.00.00", radio.DeviceInfo.DspVersion);
         }
 
         [Fact]
