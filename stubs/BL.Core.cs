@@ -138,6 +138,7 @@ namespace BL.Core.Interface
         public BLRecord(BLDocument document, XElement element, bool withChildSets)
         {
             _document = document;
+            TieredOut = (bool?)element.Attribute("TieredOut") ?? false;
             foreach (XElement fieldElement in element.Elements("Field"))
             {
                 _fields.Add(new BLField(document, fieldElement));
@@ -151,10 +152,7 @@ namespace BL.Core.Interface
             }
         }
 
-        public bool TieredOut
-        {
-            get { return false; }
-        }
+        public bool TieredOut { get; private set; }
 
         public INode GetChild(string name)
         {
@@ -203,6 +201,7 @@ namespace BL.Core.Interface
         {
             _document = document;
             Name = (string)element.Attribute("Name");
+            TieredOut = (bool?)element.Attribute("TieredOut") ?? false;
             _newRecord = element.Element("New");
             foreach (XElement recordElement in element.Elements("Record"))
             {
@@ -212,10 +211,7 @@ namespace BL.Core.Interface
 
         public string Name { get; private set; }
 
-        public bool TieredOut
-        {
-            get { return false; }
-        }
+        public bool TieredOut { get; private set; }
 
         public int TotalNum
         {
