@@ -36,7 +36,7 @@ namespace ASTRO.CMDBLL.SpecialLogic.Tests
         public void AfterRead_EnglishOrFirmwareWithoutPackSupport_DropsThePack(string language, string firmware)
         {
             Host.RadioFile radio = Sample.Load();
-            radio.Document.Root.GetRecSetOfTopLevel("Language")[0].GetRecSetFromSelf("LanguageList")[0].GetField("DispMenuAdvancedLanguageSelection_A8386").SetFieldValue(language);
+            Local_LPVA_Utility.GetLanguageBLField(radio.Document).SetFieldValue(language);
             radio.Codeplug.FirmwareVersion = firmware;
 
             new SpecialLogicManager().PopulateLanguagePackageAfterRead(radio.Codeplug, radio.Pba, radio.Document);
