@@ -80,7 +80,7 @@ namespace BL.Operations
             return ((CPDocument)cpDocument).Image;
         }
 
-        private static IEnumerable<DataBlock> Blocks(PbaObject pba)
+        internal static IEnumerable<DataBlock> Blocks(PbaObject pba)
         {
             return pba.CodeplugData.DataPartitions.SelectMany(p => p.DataBlocks);
         }
@@ -157,7 +157,7 @@ namespace BL.Operations
         {
             get
             {
-                return new CPBlockType(Image.CodeplugData.DataPartitions.SelectMany(p => p.DataBlocks)
+                return new CPBlockType(CompileIntegration.Blocks(Image)
                     .Where(b => b.Name == blockName).Select(b => (ICPRecord)new CPRecord(b.Fields, b.Entries)).ToList());
             }
         }

@@ -10,11 +10,6 @@ namespace ASTRO.CMDBLL.SpecialLogic.Tests
 {
     public class LanguagePackTests
     {
-        private static ContextForWriteTarget Context(Host.RadioFile radio, PbaObject targetPba, WriteJobKind jobKind)
-        {
-            return Host.Program.ContextOf(radio, jobKind == WriteJobKind.Restore ? null : radio.Document, targetPba, jobKind);
-        }
-
         [Fact]
         public void AfterRead_TheImagesPackBecomesTheCodeplugsLanguagePack()
         {
@@ -51,7 +46,7 @@ namespace ASTRO.CMDBLL.SpecialLogic.Tests
             Host.RadioFile radio = Sample.Load();
             PbaObject writePba = radio.CopyPba();
 
-            new SpecialLogicManager().ProcessLanguageBeforeWrite(Context(radio, writePba, WriteJobKind.NormalWrite), writePba, radio.Codeplug);
+            new SpecialLogicManager().ProcessLanguageBeforeWrite(Sample.Context(radio, writePba, WriteJobKind.NormalWrite), writePba, radio.Codeplug);
 
             AstroFilePackInfo pack = (AstroFilePackInfo)writePba.LanguagePackData.LanguagePacks.Single();
             Assert.Equal(radio.Target.ASTROLanguagePack.FileUuid.ToString(), pack.sourceFilePath);
@@ -74,7 +69,7 @@ namespace ASTRO.CMDBLL.SpecialLogic.Tests
             radio.Codeplug.FirmwareVersion = firmware;
             PbaObject writePba = radio.CopyPba();
 
-            new SpecialLogicManager().ProcessLanguageBeforeWrite(Context(radio, writePba, WriteJobKind.NormalWrite), writePba, radio.Codeplug);
+            new SpecialLogicManager().ProcessLanguageBeforeWrite(Sample.Context(radio, writePba, WriteJobKind.NormalWrite), writePba, radio.Codeplug);
 
             Assert.Null(writePba.LanguagePackData);
             Assert.Equal(expectedFields, writePba.ValidationFields.Count);
@@ -89,7 +84,7 @@ namespace ASTRO.CMDBLL.SpecialLogic.Tests
             PbaObject targetPba = radio.CopyPba();
             Sample.ImageField(targetPba, "DispMenuAdvancedLanguageSelection_A8386").Value = 0;
 
-            new SpecialLogicManager().ProcessLanguageBeforeWrite(Context(radio, targetPba, WriteJobKind.Restore), targetPba, radio.Codeplug);
+            new SpecialLogicManager().ProcessLanguageBeforeWrite(Sample.Context(radio, targetPba, WriteJobKind.Restore), targetPba, radio.Codeplug);
 
             AstroFilePackInfo pack = (AstroFilePackInfo)targetPba.LanguagePackData.LanguagePacks.Single();
             Assert.Equal(string.Empty, pack.sourceFilePath);
@@ -101,7 +96,7 @@ namespace ASTRO.CMDBLL.SpecialLogic.Tests
             Host.RadioFile radio = Sample.Load();
             PbaObject targetPba = radio.CopyPba();
 
-            new SpecialLogicManager().ProcessLanguageBeforeUpgrade(Context(radio, targetPba, WriteJobKind.NormalWrite), targetPba, radio.Codeplug);
+            new SpecialLogicManager().ProcessLanguageBeforeUpgrade(Sample.Context(radio, targetPba, WriteJobKind.NormalWrite), targetPba, radio.Codeplug);
 
             AstroFilePackInfo pack = (AstroFilePackInfo)targetPba.LanguagePackData.LanguagePacks.Single();
             Assert.Equal(radio.Target.ASTROLanguagePack.FileUuid.ToString(), pack.sourceFilePath);
@@ -116,7 +111,7 @@ namespace ASTRO.CMDBLL.SpecialLogic.Tests
             radio.Target.LanguagePackUuid = radio.Codeplug.LanguagePackUuid;
             PbaObject targetPba = radio.CopyPba();
 
-            new SpecialLogicManager().ProcessLanguageBeforeUpgrade(Context(radio, targetPba, WriteJobKind.NormalWrite), targetPba, radio.Codeplug);
+            new SpecialLogicManager().ProcessLanguageBeforeUpgrade(Sample.Context(radio, targetPba, WriteJobKind.NormalWrite), targetPba, radio.Codeplug);
 
             Assert.Null(targetPba.LanguagePackData);
             ValidationInfo info = targetPba.ValidationInfos.Single();

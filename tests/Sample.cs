@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using ASTRO.CMDBLL.SpecialLogic.Host;
+using BL.Compile.Interface.Parameters;
 using BL.Core.Interface;
 using Pritatro.Common.Communication.Pba;
 
@@ -15,6 +16,14 @@ namespace ASTRO.CMDBLL.SpecialLogic.Tests
         public static RadioFile Load()
         {
             return RadioFile.Load(Path.Combine(AppContext.BaseDirectory, "example", "radio.xml"));
+        }
+
+        /// <summary>
+        /// The host's write context; a restore has no document.
+        /// </summary>
+        public static ContextForWriteTarget Context(RadioFile radio, PbaObject targetPba, WriteJobKind jobKind)
+        {
+            return Program.ContextOf(radio, jobKind == WriteJobKind.Restore ? null : radio.Document, targetPba, jobKind);
         }
 
         public static IField Field(IBLDocument doc, string recSet, string field)

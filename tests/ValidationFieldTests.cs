@@ -13,8 +13,7 @@ namespace ASTRO.CMDBLL.SpecialLogic.Tests
     {
         private static List<string> WriteFields(Host.RadioFile radio, PbaObject pba, WriteJobKind jobKind)
         {
-            ContextForWriteTarget context = Host.Program.ContextOf(radio, jobKind == WriteJobKind.Restore ? null : radio.Document, pba, jobKind);
-            return Describe(new SpecialLogicManager().PopulateValidationFields(pba, context, ProductFamily.APX_MIDDLE, radio.DeviceInfo));
+            return Describe(new SpecialLogicManager().PopulateValidationFields(pba, Sample.Context(radio, pba, jobKind), ProductFamily.APX_MIDDLE, radio.DeviceInfo));
         }
 
         private static List<string> Describe(List<ValidationField> fields)
@@ -100,7 +99,7 @@ namespace ASTRO.CMDBLL.SpecialLogic.Tests
         public void Upgrade_OnlyAFlashPortTargetGetsTheWholeList(int changeIndicator, int expectedCount)
         {
             Host.RadioFile radio = Sample.Load();
-            ContextForWriteTarget context = Host.Program.ContextOf(radio, radio.Document, radio.Pba, WriteJobKind.NormalWrite);
+            ContextForWriteTarget context = Sample.Context(radio, radio.Pba, WriteJobKind.NormalWrite);
 
             List<ValidationField> fields = new SpecialLogicManager().PopulateUpgradeValidationFields(radio.Pba, context, changeIndicator, ProductFamily.APX_MIDDLE, radio.DeviceInfo);
 
