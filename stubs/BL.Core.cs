@@ -317,13 +317,13 @@ namespace BL.Core.Interface
         string IStrField.Value
         {
             get { return Text; }
-            set { Text = value; }
+            set { Text = value ?? string.Empty; }
         }
 
         string IListField.Value
         {
             get { return Text; }
-            set { Text = value; }
+            set { Text = value ?? string.Empty; }
         }
 
         public IValueChoiceMap ValueChoiceMap

@@ -84,7 +84,8 @@ namespace Pritatro.Common.RadioSyncAlgorithm
         MDC_ASTRO = 2,
         QCII = 3,
         ASTRO25 = 4,
-        TypeII = 5
+        TypeII = 5,
+        DVRS = 6
     }
 }
 

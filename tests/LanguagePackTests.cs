@@ -119,15 +119,17 @@ namespace ASTRO.CMDBLL.SpecialLogic.Tests
             Assert.Equal("R08.00.00", info.Value);
         }
 
-        [Fact]
-        public void AfterUpgrade_TheServersLanguageSettingSetsTheDocumentsLanguage()
+        [Theory]
+        [InlineData("[{\"LanguageID\":\"Spanish\"}]", "Spanish")]
+        [InlineData(null, "")]
+        public void AfterUpgrade_TheServersLanguageSettingSetsTheDocumentsLanguage(string languageSetting, string expected)
         {
             Host.RadioFile radio = Sample.Load();
-            radio.Codeplug.LanguageSetting = "[{\"LanguageID\":\"Spanish\"}]";
+            radio.Codeplug.LanguageSetting = languageSetting;
 
             new SpecialLogicManager().UpdateDocumentBeforePacking(radio.Document, new PrepackData { EMRadioOnServer = new KeyValuePair<Radio, Codeplug>(radio.Radio, radio.Codeplug) });
 
-            Assert.Equal("Spanish", Local_LPVA_Utility.GetLanguageBLField(radio.Document).Value);
+            Assert.Equal(expected, Local_LPVA_Utility.GetLanguageBLField(radio.Document).Value);
         }
     }
 }
