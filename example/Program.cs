@@ -66,7 +66,8 @@ namespace ASTRO.CMDBLL.SpecialLogic.Host
             IBLDocument doc = radio.Document;
             DeviceInfo devInfo = DeviceInfoOf(manager, radio);
             manager.ValidateRadioAfterRead(doc);
-            Print("password valid", manager.ValidatePassword(devInfo, OperationType.CodeplugRead, password, doc));
+            OperationType readKind = radio.DeviceInfo == null ? OperationType.ArchiveRead : OperationType.CodeplugRead;
+            Print("password valid", manager.ValidatePassword(devInfo, readKind, password, doc));
 
             CruncherData cruncherData = new CruncherData
             {
@@ -77,7 +78,7 @@ namespace ASTRO.CMDBLL.SpecialLogic.Host
             manager.PopulateDBColumnsAfterRead(cruncherData, radio.Pba, devInfo);
             manager.PopulateDBColumnsFromDocAfterRead(cruncherData, radio.Pba, doc);
             manager.PopulateDBColumnsFromDeviceInfo(cruncherData, devInfo);
-            manager.PopulatePassword2CodeplugColumn(doc, OperationType.CodeplugRead, new KeyValuePair<Radio, Codeplug>(radio.Radio, radio.Codeplug), devInfo);
+            manager.PopulatePassword2CodeplugColumn(doc, readKind, new KeyValuePair<Radio, Codeplug>(radio.Radio, radio.Codeplug), devInfo);
             manager.PopulateLanguagePackageAfterRead(radio.Codeplug, radio.Pba, doc);
             manager.PopulateVoiceAnnouncementAfterRead(cruncherData, radio.Pba, doc);
             manager.UpdateField_DeviceInfoToDoc(devInfo, doc);
@@ -252,8 +253,9 @@ namespace ASTRO.CMDBLL.SpecialLogic.Host
             if (value is IEnumerable<ValidationField>)
             {
                 return string.Join(Environment.NewLine, ((IEnumerable<ValidationField>)value).Select(f => string.Format(
-                    "block 0x{0:X} id {1}: {2}{3}{4}", f.BlockType, f.BlockID, Convert.ToHexString(f.Content),
-                    f.BypassMissing ? " bypass-missing" : string.Empty, f.ErrorToThrow == null ? string.Empty : " error " + f.ErrorToThrow)));
+                    "block 0x{0:X} id {1}: {2}{3}{4}{5}", f.BlockType, f.BlockID, Convert.ToHexString(f.Content),
+                    f.BypassMissing ? " bypass-missing" : string.Empty, f.BypassValidateWiredJob.HasValue ? " bypass-wired-job" : string.Empty,
+                    f.ErrorToThrow == null ? string.Empty : " error " + f.ErrorToThrow)));
             }
             if (value is IEnumerable<ValidationInfo>)
             {

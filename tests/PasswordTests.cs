@@ -11,17 +11,22 @@ namespace ASTRO.CMDBLL.SpecialLogic.Tests
 {
     public class PasswordTests
     {
-        [Fact]
-        public void ReadWithRightPassword_PutsPolicyAndPasswordIntoCodeplugAndRadio()
+        [Theory]
+        [InlineData(OperationType.CodeplugRead, false, ASTROPasswordPolicy.Read | ASTROPasswordPolicy.Write)]
+        [InlineData(OperationType.ArchiveRead, true, ASTROPasswordPolicy.Write | ASTROPasswordPolicy.ArchiveRead)]
+        public void ReadWithRightPassword_PutsPolicyAndPasswordIntoCodeplugAndRadio(OperationType op, bool archiveReadOnly, ASTROPasswordPolicy expectedPolicy)
         {
             Host.RadioFile radio = Sample.Load();
             SpecialLogicManager manager = new SpecialLogicManager();
             radio.Radio.ReadPassword = null;
+            Sample.Field(radio.Document, "RadioWide", "RadWideLabtoolRadioReadPasswordEnable_A8869").SetFieldValue(!archiveReadOnly);
+            Sample.Field(radio.Document, "RadioWide", "RadWideLabtoolArchiveReadPasswordEnable_A7462").SetFieldValue(archiveReadOnly);
 
-            Assert.True(manager.ValidatePassword(radio.DeviceInfo, OperationType.CodeplugRead, "secret7", radio.Document));
-            manager.PopulatePassword2CodeplugColumn(radio.Document, OperationType.CodeplugRead, new KeyValuePair<Radio, Codeplug>(radio.Radio, radio.Codeplug), radio.DeviceInfo);
+            Assert.Throws<CommonException>(() => manager.ValidatePassword(radio.DeviceInfo, op, "guess", radio.Document));
+            Assert.True(manager.ValidatePassword(radio.DeviceInfo, op, "secret7", radio.Document));
+            manager.PopulatePassword2CodeplugColumn(radio.Document, op, new KeyValuePair<Radio, Codeplug>(radio.Radio, radio.Codeplug), radio.DeviceInfo);
 
-            Assert.Equal(ASTROPasswordPolicy.Read | ASTROPasswordPolicy.Write, radio.Codeplug.PasswordPolicy);
+            Assert.Equal(expectedPolicy, radio.Codeplug.PasswordPolicy);
             Assert.Equal("secret7", radio.Codeplug.CodeplugPassword);
             Assert.Equal("secret7", radio.Radio.ReadPassword);
             Assert.False(radio.Codeplug.PasswordPerDevice);
