@@ -205,7 +205,10 @@ namespace Pritatro.CommonCPS.Server.EntityModel
         public string AstroBluetoothDunPeerIp { get; set; }
         public string AstroBluetoothDunSubscriberIp { get; set; }
         public string TrunkingGroupIds { get; set; }
+        public int? PacketDataMode { get; set; }
         public bool NatEnable { get; set; }
+        public int? AstroBluetoothDunPeerIpAssignmentType { get; set; }
+        public int? ArsMode { get; set; }
         public string AutomaticRegistrationServerAddress { get; set; }
     }
 

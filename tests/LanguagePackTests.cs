@@ -90,10 +90,16 @@ namespace ASTRO.CMDBLL.SpecialLogic.Tests
             Assert.Equal(string.Empty, pack.sourceFilePath);
         }
 
-        [Fact]
-        public void Upgrade_ChangedPackToNewHost_BecomesFlashPortPack()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void Upgrade_ChangedPackToNewHost_BecomesFlashPortPack(bool packHasFile)
         {
             Host.RadioFile radio = Sample.Load();
+            if (!packHasFile)
+            {
+                radio.Target.ASTROLanguagePack.FileUuid = null;
+            }
             PbaObject targetPba = radio.CopyPba();
 
             new SpecialLogicManager().ProcessLanguageBeforeUpgrade(Sample.Context(radio, targetPba, WriteJobKind.NormalWrite), targetPba, radio.Codeplug);

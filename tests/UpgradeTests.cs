@@ -83,6 +83,18 @@ namespace ASTRO.CMDBLL.SpecialLogic.Tests
         }
 
         [Fact]
+        public void TargetFirmwareWithoutFile_GetsNoUpdateDataAndNoRequiredFirmware()
+        {
+            Host.RadioFile radio = Sample.Load();
+            radio.Target.ASTROFirmware.FileUuid = null;
+
+            RadioUpgradeResult result = new SpecialLogicManager().UpgradeRadio(radio.DeviceInfo, radio.CopyPba(), new CruncherData { Codeplug = radio.Target, Radio = radio.Radio });
+
+            Assert.Null(result.UpdateData);
+            Assert.Equal(string.Empty, RequiredFirmware(radio));
+        }
+
+        [Fact]
         public void ShortVersion_IsAFormatError()
         {
             Host.RadioFile radio = Sample.Load();

@@ -50,12 +50,16 @@ namespace ASTRO.CMDBLL.SpecialLogic.Tests
         public void PopulateDataProfiles_MapsEachProfile()
         {
             Host.RadioFile radio = Sample.Load();
+            Sample.Field(radio.Document, "DataProfiles", "DataProfFeaturesARSMode_A7465").SetFieldValue("EnhancedServer");
 
             APXDataProfile[] profiles = Utility.PopulateDataProfiles(radio.Document);
 
             Assert.Equal(new[] { "Trunked Data", "Conventional Data" }, profiles.Select(p => p.Name));
             Assert.Equal(new[] { "17,23", string.Empty }, profiles.Select(p => p.TrunkingGroupIds));
             Assert.Equal(new int?[] { 1, 0 }, profiles.Select(p => p.SystemType));
+            Assert.Equal(new int?[] { 1, 0 }, profiles.Select(p => p.PacketDataMode));
+            Assert.Equal(new int?[] { 0, 1 }, profiles.Select(p => p.AstroBluetoothDunPeerIpAssignmentType));
+            Assert.Equal(new int?[] { 3, 0 }, profiles.Select(p => p.ArsMode));
             Assert.Equal(new[] { true, false }, profiles.Select(p => p.NatEnable));
             Assert.Equal("198.51.100.31", profiles[0].AirInterfaceAddress);
         }

@@ -56,15 +56,15 @@ namespace ASTRO.CMDBLL.SpecialLogic
                 string dataprofgeneralpacketdatamodea8689 = (dataProfile.GetField("DataProfGeneralPacketDataMode_A8689") as IListField).Value;
                 if (dataprofgeneralpacketdatamodea8689 == DataProfGeneralPacketDataMode_A8689_Lov.ID_DIRECT.Key)
                 {
-                    item.SystemType = DataProfGeneralPacketDataMode_A8689_Lov.ID_DIRECT.Value;
+                    item.PacketDataMode = DataProfGeneralPacketDataMode_A8689_Lov.ID_DIRECT.Value;
                 }
                 else if (dataprofgeneralpacketdatamodea8689 == DataProfGeneralPacketDataMode_A8689_Lov.ID_FNE.Key)
                 {
-                    item.SystemType = DataProfGeneralPacketDataMode_A8689_Lov.ID_FNE.Value;
+                    item.PacketDataMode = DataProfGeneralPacketDataMode_A8689_Lov.ID_FNE.Value;
                 }
                 else if (dataprofgeneralpacketdatamodea8689 == DataProfGeneralPacketDataMode_A8689_Lov.ID_REPEATED.Key)
                 {
-                    item.SystemType = DataProfGeneralPacketDataMode_A8689_Lov.ID_REPEATED.Value;
+                    item.PacketDataMode = DataProfGeneralPacketDataMode_A8689_Lov.ID_REPEATED.Value;
                 }
 
                 item.NatEnable = (dataProfile.GetField("DataWideGeneralNATEnable_A38866") as IBoolField).Value;
@@ -72,28 +72,28 @@ namespace ASTRO.CMDBLL.SpecialLogic
                 string dataprofilesgeneralbtdunpeeripaddressassignmenttypea41128 = (dataProfile.GetField("DataProfilesGeneralBTDUNPeerIPAddressAssignmentType_A41128") as IListField).Value;
                 if (dataprofilesgeneralbtdunpeeripaddressassignmenttypea41128 == DataProfilesGeneralBTDUNPeerIPAddressAssignmentType_A41128_Lov.ID_DYNAMIC.Key)
                 {
-                    item.SystemType = DataProfilesGeneralBTDUNPeerIPAddressAssignmentType_A41128_Lov.ID_DYNAMIC.Value;
+                    item.AstroBluetoothDunPeerIpAssignmentType = DataProfilesGeneralBTDUNPeerIPAddressAssignmentType_A41128_Lov.ID_DYNAMIC.Value;
                 }
                 else if (dataprofilesgeneralbtdunpeeripaddressassignmenttypea41128 == DataProfilesGeneralBTDUNPeerIPAddressAssignmentType_A41128_Lov.ID_STATIC.Key)
                 {
-                    item.SystemType = DataProfilesGeneralBTDUNPeerIPAddressAssignmentType_A41128_Lov.ID_STATIC.Value;
+                    item.AstroBluetoothDunPeerIpAssignmentType = DataProfilesGeneralBTDUNPeerIPAddressAssignmentType_A41128_Lov.ID_STATIC.Value;
                 }
                 string dataprofileatorsmodea7465 = (dataProfile.GetField("DataProfFeaturesARSMode_A7465") as IListField).Value;
                 if (dataprofileatorsmodea7465 == DataProfFeaturesARSMode_A7465_Lov.ID_DISABLED.Key)
                 {
-                    item.SystemType = DataProfFeaturesARSMode_A7465_Lov.ID_DISABLED.Value;
+                    item.ArsMode = DataProfFeaturesARSMode_A7465_Lov.ID_DISABLED.Value;
                 }
                 else if (dataprofileatorsmodea7465 == DataProfFeaturesARSMode_A7465_Lov.ID_SERVER.Key)
                 {
-                    item.SystemType = DataProfFeaturesARSMode_A7465_Lov.ID_SERVER.Value;
+                    item.ArsMode = DataProfFeaturesARSMode_A7465_Lov.ID_SERVER.Value;
                 }
                 else if (dataprofileatorsmodea7465 == DataProfFeaturesARSMode_A7465_Lov.ID_NONSERVER.Key)
                 {
-                    item.SystemType = DataProfFeaturesARSMode_A7465_Lov.ID_NONSERVER.Value;
+                    item.ArsMode = DataProfFeaturesARSMode_A7465_Lov.ID_NONSERVER.Value;
                 }
                 else if (dataprofileatorsmodea7465 == DataProfFeaturesARSMode_A7465_Lov.ID_ENHANCEDSERVER.Key)
                 {
-                    item.SystemType = DataProfFeaturesARSMode_A7465_Lov.ID_ENHANCEDSERVER.Value;
+                    item.ArsMode = DataProfFeaturesARSMode_A7465_Lov.ID_ENHANCEDSERVER.Value;
                 }
                 item.AutomaticRegistrationServerAddress = (dataProfile.GetField("DataProfFeaturesAutomaticRegistrationServerAddress_A7524") as IStrField).Value;
                 result[i] = item;

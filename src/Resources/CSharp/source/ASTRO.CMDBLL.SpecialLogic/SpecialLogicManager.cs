@@ -149,7 +149,7 @@ namespace ASTRO.CMDBLL.SpecialLogic
         {
             AstroDeviceInfo adi = deviceInfo as AstroDeviceInfo;
             ASTROFirmware astroFirmware = ((APXCodeplug)codeplug).ASTROFirmware;
-            var targetedFirmwareFileUuid = astroFirmware.FileUuid.Value.ToString();
+            var targetedFirmwareFileUuid = astroFirmware.FileUuid.ToString();
             UpdateDeviceData uddata = new UpdateDeviceData();
 
             if (!string.IsNullOrEmpty(targetedFirmwareFileUuid)) // fileuuid not null
@@ -1147,7 +1147,7 @@ namespace ASTRO.CMDBLL.SpecialLogic
                 if (lpFilePackage != null)
                 {
                     LanguagePackData lcdata = new LanguagePackData(modelType);
-                    lcdata.LanguagePacks.Add(new AstroFilePackInfo() { sourceFilePath = lpFilePackage.FileUuid.Value.ToString(), isFlashPortUpgradeLP = true });
+                    lcdata.LanguagePacks.Add(new AstroFilePackInfo() { sourceFilePath = lpFilePackage.FileUuid.ToString(), isFlashPortUpgradeLP = true });
                     //set validation info
                     this.PopulateLPValidationInfos(TargetPba, currentCodeplug.FirmwareVersion, ValidationMethod.LanguagePackInfo);
                     TargetPba.LanguagePackData = lcdata;
