@@ -26,24 +26,24 @@ namespace ASTRO.CMDBLL.SpecialLogic
                 item.PeerIP = (dataProfile.GetField("DataProfGeneralMobileComputerIPAddress_A8523") as IStrField).Value;
                 item.SubscriberIP = (dataProfile.GetField("DataProfGeneralSubscriberIPAddress_A21157") as IStrField).Value;
                 item.AirInterfaceAddress = (dataProfile.GetField("DataProfGeneralSubscriberAirInterfaceIPAddress_A9220") as IStrField).Value;
-                string dataprofgeneraldataprofiletypea21320 = (dataProfile.GetField("DataProfGeneralDataProfileType_A21320") as IListField).Value;
-                if (dataprofgeneraldataprofiletypea21320 == DataProfGeneralDataProfileType_A21320_Lov.ID_CONVENTIONAL.Key)
+                string dataProfileType = (dataProfile.GetField("DataProfGeneralDataProfileType_A21320") as IListField).Value;
+                if (dataProfileType == DataProfGeneralDataProfileType_A21320_Lov.ID_CONVENTIONAL.Key)
                 {
                     item.SystemType = DataProfGeneralDataProfileType_A21320_Lov.ID_CONVENTIONAL.Value;
                 }
-                else if (dataprofgeneraldataprofiletypea21320 == DataProfGeneralDataProfileType_A21320_Lov.ID_TRUNKING.Key)
+                else if (dataProfileType == DataProfGeneralDataProfileType_A21320_Lov.ID_TRUNKING.Key)
                 {
                     item.SystemType = DataProfGeneralDataProfileType_A21320_Lov.ID_TRUNKING.Value;
                 }
-                else if (dataprofgeneraldataprofiletypea21320 == DataProfGeneralDataProfileType_A21320_Lov.ID_CONVENTIONALBROADBAND.Key)
+                else if (dataProfileType == DataProfGeneralDataProfileType_A21320_Lov.ID_CONVENTIONALBROADBAND.Key)
                 {
                     item.SystemType = DataProfGeneralDataProfileType_A21320_Lov.ID_CONVENTIONALBROADBAND.Value;
                 }
-                else if (dataprofgeneraldataprofiletypea21320 == DataProfGeneralDataProfileType_A21320_Lov.ID_TRUNKINGBROADBAND.Key)
+                else if (dataProfileType == DataProfGeneralDataProfileType_A21320_Lov.ID_TRUNKINGBROADBAND.Key)
                 {
                     item.SystemType = DataProfGeneralDataProfileType_A21320_Lov.ID_TRUNKINGBROADBAND.Value;
                 }
-                else if (dataprofgeneraldataprofiletypea21320 == DataProfGeneralDataProfileType_A21320_Lov.ID_BROADBANDONLY.Key)
+                else if (dataProfileType == DataProfGeneralDataProfileType_A21320_Lov.ID_BROADBANDONLY.Key)
                 {
                     item.SystemType = DataProfGeneralDataProfileType_A21320_Lov.ID_BROADBANDONLY.Value;
                 }
@@ -53,45 +53,45 @@ namespace ASTRO.CMDBLL.SpecialLogic
 
                 item.TrunkingGroupIds = RMUtilities.PopulateTrunkingGroupIDs(dataProfile);
 
-                string dataprofgeneralpacketdatamodea8689 = (dataProfile.GetField("DataProfGeneralPacketDataMode_A8689") as IListField).Value;
-                if (dataprofgeneralpacketdatamodea8689 == DataProfGeneralPacketDataMode_A8689_Lov.ID_DIRECT.Key)
+                string packetDataMode = (dataProfile.GetField("DataProfGeneralPacketDataMode_A8689") as IListField).Value;
+                if (packetDataMode == DataProfGeneralPacketDataMode_A8689_Lov.ID_DIRECT.Key)
                 {
                     item.PacketDataMode = DataProfGeneralPacketDataMode_A8689_Lov.ID_DIRECT.Value;
                 }
-                else if (dataprofgeneralpacketdatamodea8689 == DataProfGeneralPacketDataMode_A8689_Lov.ID_FNE.Key)
+                else if (packetDataMode == DataProfGeneralPacketDataMode_A8689_Lov.ID_FNE.Key)
                 {
                     item.PacketDataMode = DataProfGeneralPacketDataMode_A8689_Lov.ID_FNE.Value;
                 }
-                else if (dataprofgeneralpacketdatamodea8689 == DataProfGeneralPacketDataMode_A8689_Lov.ID_REPEATED.Key)
+                else if (packetDataMode == DataProfGeneralPacketDataMode_A8689_Lov.ID_REPEATED.Key)
                 {
                     item.PacketDataMode = DataProfGeneralPacketDataMode_A8689_Lov.ID_REPEATED.Value;
                 }
 
                 item.NatEnable = (dataProfile.GetField("DataWideGeneralNATEnable_A38866") as IBoolField).Value;
 
-                string dataprofilesgeneralbtdunpeeripaddressassignmenttypea41128 = (dataProfile.GetField("DataProfilesGeneralBTDUNPeerIPAddressAssignmentType_A41128") as IListField).Value;
-                if (dataprofilesgeneralbtdunpeeripaddressassignmenttypea41128 == DataProfilesGeneralBTDUNPeerIPAddressAssignmentType_A41128_Lov.ID_DYNAMIC.Key)
+                string peerIpAssignmentType = (dataProfile.GetField("DataProfilesGeneralBTDUNPeerIPAddressAssignmentType_A41128") as IListField).Value;
+                if (peerIpAssignmentType == DataProfilesGeneralBTDUNPeerIPAddressAssignmentType_A41128_Lov.ID_DYNAMIC.Key)
                 {
                     item.AstroBluetoothDunPeerIpAssignmentType = DataProfilesGeneralBTDUNPeerIPAddressAssignmentType_A41128_Lov.ID_DYNAMIC.Value;
                 }
-                else if (dataprofilesgeneralbtdunpeeripaddressassignmenttypea41128 == DataProfilesGeneralBTDUNPeerIPAddressAssignmentType_A41128_Lov.ID_STATIC.Key)
+                else if (peerIpAssignmentType == DataProfilesGeneralBTDUNPeerIPAddressAssignmentType_A41128_Lov.ID_STATIC.Key)
                 {
                     item.AstroBluetoothDunPeerIpAssignmentType = DataProfilesGeneralBTDUNPeerIPAddressAssignmentType_A41128_Lov.ID_STATIC.Value;
                 }
-                string dataprofileatorsmodea7465 = (dataProfile.GetField("DataProfFeaturesARSMode_A7465") as IListField).Value;
-                if (dataprofileatorsmodea7465 == DataProfFeaturesARSMode_A7465_Lov.ID_DISABLED.Key)
+                string arsMode = (dataProfile.GetField("DataProfFeaturesARSMode_A7465") as IListField).Value;
+                if (arsMode == DataProfFeaturesARSMode_A7465_Lov.ID_DISABLED.Key)
                 {
                     item.ArsMode = DataProfFeaturesARSMode_A7465_Lov.ID_DISABLED.Value;
                 }
-                else if (dataprofileatorsmodea7465 == DataProfFeaturesARSMode_A7465_Lov.ID_SERVER.Key)
+                else if (arsMode == DataProfFeaturesARSMode_A7465_Lov.ID_SERVER.Key)
                 {
                     item.ArsMode = DataProfFeaturesARSMode_A7465_Lov.ID_SERVER.Value;
                 }
-                else if (dataprofileatorsmodea7465 == DataProfFeaturesARSMode_A7465_Lov.ID_NONSERVER.Key)
+                else if (arsMode == DataProfFeaturesARSMode_A7465_Lov.ID_NONSERVER.Key)
                 {
                     item.ArsMode = DataProfFeaturesARSMode_A7465_Lov.ID_NONSERVER.Value;
                 }
-                else if (dataprofileatorsmodea7465 == DataProfFeaturesARSMode_A7465_Lov.ID_ENHANCEDSERVER.Key)
+                else if (arsMode == DataProfFeaturesARSMode_A7465_Lov.ID_ENHANCEDSERVER.Key)
                 {
                     item.ArsMode = DataProfFeaturesARSMode_A7465_Lov.ID_ENHANCEDSERVER.Value;
                 }
@@ -107,9 +107,6 @@ namespace ASTRO.CMDBLL.SpecialLogic
             IRecSet convSystems = doc.Root.GetRecSetOfTopLevel("ConventionalSystem");
             IRecSet trunkSystems = doc.Root.GetRecSetOfTopLevel("ASTRO25TrunkingSystem");
             IRecSet cplTrunkSystems = doc.Root.GetRecSetOfTopLevel("CommonTypeIITrunkingSystem");
-            IRecord virtualRadioModel = doc.Root.GetRecSetOfTopLevel("VirtualRadioModel")[0];
-            IRecord virtualRadioOptions = doc.Root.GetRecSetOfTopLevel("VirtualRadioOptions")[0];
-
             bool convOnly = IsConvOnly(doc);
 
             int num = convSystems.TotalNum;
@@ -125,20 +122,20 @@ namespace ASTRO.CMDBLL.SpecialLogic
                 APXRadioSystem system = new APXRadioSystem();
 
                 system.SystemType = AstroSystemType.Conventional;
-                string cnvSysSystemTypea13262 = (convSystem.GetField("CnvSysGeneralSystemType_A13262") as IListField).Value;
-                if (cnvSysSystemTypea13262 == CnvSysGeneralSystemType_A13262_Lov.ID_ASTRO.Key)
+                string systemType = (convSystem.GetField("CnvSysGeneralSystemType_A13262") as IListField).Value;
+                if (systemType == CnvSysGeneralSystemType_A13262_Lov.ID_ASTRO.Key)
                 {
                     system.SystemSubType = (AstroSystemSubType)(CnvSysGeneralSystemType_A13262_Lov.ID_ASTRO.Value);
                 }
-                else if (cnvSysSystemTypea13262 == CnvSysGeneralSystemType_A13262_Lov.ID_MDC.Key)
+                else if (systemType == CnvSysGeneralSystemType_A13262_Lov.ID_MDC.Key)
                 {
                     system.SystemSubType = (AstroSystemSubType)(CnvSysGeneralSystemType_A13262_Lov.ID_MDC.Value);
                 }
-                else if (cnvSysSystemTypea13262 == CnvSysGeneralSystemType_A13262_Lov.ID_DVRS.Key)
+                else if (systemType == CnvSysGeneralSystemType_A13262_Lov.ID_DVRS.Key)
                 {
                     system.SystemSubType = (AstroSystemSubType)(CnvSysGeneralSystemType_A13262_Lov.ID_DVRS.Value);
                 }
-                else if (cnvSysSystemTypea13262 == CnvSysGeneralSystemType_A13262_Lov.ID_QCII.Key)
+                else if (systemType == CnvSysGeneralSystemType_A13262_Lov.ID_QCII.Key)
                 {
                     system.SystemSubType = (AstroSystemSubType)(CnvSysGeneralSystemType_A13262_Lov.ID_QCII.Value);
                 }
@@ -170,15 +167,15 @@ namespace ASTRO.CMDBLL.SpecialLogic
             {
                 for (int i = convSystems.TotalNum; i < convSystems.TotalNum + trunkSystems.TotalNum; i++)
                 {
-                    IRecord convSystem = trunkSystems[i - convSystems.TotalNum];
+                    IRecord trunkSystem = trunkSystems[i - convSystems.TotalNum];
                     APXRadioSystem system = new APXRadioSystem();
                     system.SystemType = AstroSystemType.Trunking;
                     system.SystemSubType = AstroSystemSubType.ASTRO25;
                     system.CnvGroupNumber = -1;
-                    IRefField networkRef = convSystem.GetField("TrkSysFixedNetworkEquipment_42165") as IRefField;
-                    system.SystemName = (convSystem.GetField("TrkSysGeneralKeyofTrunkingSystem_A12658") as IStrField).Value;
+                    IRefField networkRef = trunkSystem.GetField("TrkSysFixedNetworkEquipment_42165") as IRefField;
+                    system.SystemName = (trunkSystem.GetField("TrkSysGeneralKeyofTrunkingSystem_A12658") as IStrField).Value;
                     system.SystemId = (networkRef.SelRecord.GetField("TrkSysGeneralSystemID_A9239") as IIntegerField).Value;
-                    system.RadioId = (convSystem.GetField("TrkSysGeneralUnitID_A12651") as IIntegerField).Value;
+                    system.RadioId = (trunkSystem.GetField("TrkSysGeneralUnitID_A12651") as IIntegerField).Value;
                     system.WacnId = (networkRef.SelRecord.GetField("TrkSysGeneralHomeWACNID_A8205") as IIntegerField).Value;
                     system.CoverageType = (networkRef.SelRecord.GetField("TrkSysGeneralCoverageType_A7782") as IIntegerField).Value;
                     system.ShuffeledBandPlan = false;
@@ -238,21 +235,21 @@ namespace ASTRO.CMDBLL.SpecialLogic
             IRecord virtualRadioModel = doc.Root.GetRecSetOfTopLevel("VirtualRadioModel")[0];
             IRecord radioRecord = doc.Root.GetRecSetOfTopLevel("Radios")[0];
 
-            template.ProductFamily = 1; // 1 for APX sevices
+            template.ProductFamily = (int)ProductFamily.APX_MIDDLE;
             template.ModelNumber = (virtualRadioModel.GetField("RadInfoGeneralModelNumber_A8539") as IStrField).Value;
             template.RadioAliasEnable = (radioWideRecord.GetField("RadWideUserInformationandPasswordsRadioAliasEnable_A8830") as IBoolField).Value;
             template.OtarEnable = (secureWideRecord.GetField("SecWideGeneralOTAREnable_A7966") as IBoolField).Value;
             template.AstroOtarEnable = (secureWideRecord.GetField("SecWideASTROOTARASTROOTAREnable_A7496") as IBoolField).Value;
 
-            string securewidegeneralsecureoperationa9067 = (secureWideRecord.GetField("SecWideGeneralSecureOperation_A9067") as IListField).Value;
-            if (securewidegeneralsecureoperationa9067 == SecWideGeneralSecureOperation_A9067_Lov.ID_DISABLED.Key)
+            string secureOperation = (secureWideRecord.GetField("SecWideGeneralSecureOperation_A9067") as IListField).Value;
+            if (secureOperation == SecWideGeneralSecureOperation_A9067_Lov.ID_DISABLED.Key)
             {
                 template.SecureOperation = SecWideGeneralSecureOperation_A9067_Lov.ID_DISABLED.Value;
             }
-            else if (securewidegeneralsecureoperationa9067 == SecWideGeneralSecureOperation_A9067_Lov.ID_HARDWARE.Key)
+            else if (secureOperation == SecWideGeneralSecureOperation_A9067_Lov.ID_HARDWARE.Key)
             {
                 template.SecureOperation = SecWideGeneralSecureOperation_A9067_Lov.ID_HARDWARE.Value;
-            } else if (securewidegeneralsecureoperationa9067 == SecWideGeneralSecureOperation_A9067_Lov.ID_SOFTWARE.Key)
+            } else if (secureOperation == SecWideGeneralSecureOperation_A9067_Lov.ID_SOFTWARE.Key)
             {
                 template.SecureOperation = SecWideGeneralSecureOperation_A9067_Lov.ID_SOFTWARE.Value;
             }
@@ -260,11 +257,11 @@ namespace ASTRO.CMDBLL.SpecialLogic
             string dataWideGeneralBTDUNPeerIPAssignmentTypeValue = (dataWideRecord.GetField("DataWideGeneralBTDUNPeerIPAddressAssignmentType_A41124") as IListField).Value;
             if (dataWideGeneralBTDUNPeerIPAssignmentTypeValue == DataWideGeneralBTDUNPeerIPAddressAssignmentType_A41124_Lov.ID_DYNAMIC.Key)
             {
-                template.BluetoothDunPeerIpAssignmentType = 0;
+                template.BluetoothDunPeerIpAssignmentType = (int)ASTROBluetoothDunPeerIpAssignmentType.Dynamic;
             }
             else if (dataWideGeneralBTDUNPeerIPAssignmentTypeValue == DataWideGeneralBTDUNPeerIPAddressAssignmentType_A41124_Lov.ID_STATIC.Key)
             {
-                template.BluetoothDunPeerIpAssignmentType = 1;
+                template.BluetoothDunPeerIpAssignmentType = (int)ASTROBluetoothDunPeerIpAssignmentType.Static;
             }
 
             template.BluetoothEnable = (radioWideRecord.GetField("RadWideBluetoothBluetoothEnable_A37028") as IBoolField).Value;
@@ -298,13 +295,13 @@ namespace ASTRO.CMDBLL.SpecialLogic
         {
             bool isConvOnly = false;
 
-            bool option1;
-            bool option2;
-            IRecord radioWideRecord = doc.Root.GetRecSetOfTopLevel("VirtualRadioOptions")[0];
-            option1 =  (radioWideRecord.GetField("RadInfoLabtoolH37G50Smartnet_A8184") as IBoolField).Value;
-            option2 =  (radioWideRecord.GetField("RadInfoLabtoolH38G51Smartzone_A8185") as IBoolField).Value;
+            bool smartnetOption;
+            bool smartzoneOption;
+            IRecord virtualRadioOptions = doc.Root.GetRecSetOfTopLevel("VirtualRadioOptions")[0];
+            smartnetOption =  (virtualRadioOptions.GetField("RadInfoLabtoolH37G50Smartnet_A8184") as IBoolField).Value;
+            smartzoneOption =  (virtualRadioOptions.GetField("RadInfoLabtoolH38G51Smartzone_A8185") as IBoolField).Value;
             
-            if(option1 || option2)
+            if(smartnetOption || smartzoneOption)
             {
                 isConvOnly = false;
             }
