@@ -52,19 +52,18 @@ namespace ASTRO.CMDBLL.SpecialLogic
 
             CommonTypeIIRadioSystemInfoList retVal = new CommonTypeIIRadioSystemInfoList();
 
-            string fieldInITMString = "TrkSysGeneralSystemType_A9252";
-            List<ICPFieldData> ITM = CompileIntegration.SingleInstance.ExtractFieldValueFromPBA(prodFamily, pbaObj, fieldInITMString);
-            List<ICPFieldData> ITM3 = CompileIntegration.SingleInstance.ExtractFieldValueFromPBA(prodFamily, pbaObj, "TrkSysGeneralSystemID_A9239");
-            List<ICPFieldData> ITM5 = CompileIntegration.SingleInstance.ExtractFieldValueFromPBA(prodFamily, pbaObj, "TrkSysTypeIIChannelSetupShuffledBandPlan_A9128");
+            List<ICPFieldData> systemTypes = CompileIntegration.SingleInstance.ExtractFieldValueFromPBA(prodFamily, pbaObj, "TrkSysGeneralSystemType_A9252");
+            List<ICPFieldData> systemIDs = CompileIntegration.SingleInstance.ExtractFieldValueFromPBA(prodFamily, pbaObj, "TrkSysGeneralSystemID_A9239");
+            List<ICPFieldData> shuffledBandPlans = CompileIntegration.SingleInstance.ExtractFieldValueFromPBA(prodFamily, pbaObj, "TrkSysTypeIIChannelSetupShuffledBandPlan_A9128");
 
-            for (int i = 0; i < ITM.Count; i++)
+            for (int i = 0; i < systemTypes.Count; i++)
             {
-                if (ITM[i].GetFieldValue<byte>() == 0)
+                if (systemTypes[i].GetFieldValue<byte>() == 0)
                 {
                     CommonTypeIIRadioSystemInfo info = new CommonTypeIIRadioSystemInfo
                     {
-                        TrkSysID = ITM3[i].GetFieldValue<ushort>(),
-                        ShuffledBandPlan = ITM5[i].GetFieldValue<bool>(),
+                        TrkSysID = systemIDs[i].GetFieldValue<ushort>(),
+                        ShuffledBandPlan = shuffledBandPlans[i].GetFieldValue<bool>(),
                         ShuffledBandPlan_Tierout = isShuffleBandTieroutOut,
                     };
                     retVal.Add(info);
@@ -90,8 +89,8 @@ namespace ASTRO.CMDBLL.SpecialLogic
         {
             if (ContextForWriteTargetHelper.IsNormalWriteJob(context))
             {
-                IListField bLField = Local_LPVA_Utility.GetLanguageBLField(ContextForWriteTargetHelper.GetBLDocument(context));
-                return (ASTROLanguageSelection)Enum.Parse(typeof(ASTROLanguageSelection), bLField.Value);
+                IListField languageField = Local_LPVA_Utility.GetLanguageBLField(ContextForWriteTargetHelper.GetBLDocument(context));
+                return (ASTROLanguageSelection)Enum.Parse(typeof(ASTROLanguageSelection), languageField.Value);
             }
             else if (ContextForWriteTargetHelper.IsRestoreJob(context))
             {
@@ -136,7 +135,7 @@ namespace ASTRO.CMDBLL.SpecialLogic
 
                     try
                     {
-                        ((IRecSetOperation)((INodePath)doc.Root).GetRecSetOfTopLevel("CommonTypeIITrunkingSystem")).AppendRecordWoChildSet();
+                        doc.Root.GetRecSetOfTopLevel("CommonTypeIITrunkingSystem").AppendRecordWoChildSet();
                     }
                     catch
                     {
@@ -157,10 +156,10 @@ namespace ASTRO.CMDBLL.SpecialLogic
         /// </summary>
         public ASTROLanguagePack GetASTROLanguagePack(ContextForWriteTarget contextForWriteTarget)
         {
-            APXCodeplug aPXCodeplug = ContextForWriteTargetHelper.GetTargetCodeplug(contextForWriteTarget) as APXCodeplug;
-            if (aPXCodeplug != null && aPXCodeplug.ASTROLanguagePack != null)
+            APXCodeplug apxCodeplug = ContextForWriteTargetHelper.GetTargetCodeplug(contextForWriteTarget) as APXCodeplug;
+            if (apxCodeplug != null && apxCodeplug.ASTROLanguagePack != null)
             {
-                return aPXCodeplug.ASTROLanguagePack;
+                return apxCodeplug.ASTROLanguagePack;
             }
             return null;
         }
@@ -170,10 +169,10 @@ namespace ASTRO.CMDBLL.SpecialLogic
         /// </summary>
         public string GetTargetFirmwareVersion(ContextForWriteTarget contextForWriteTarget)
         {
-            APXCodeplug aPXCodeplug = ContextForWriteTargetHelper.GetTargetCodeplug(contextForWriteTarget) as APXCodeplug;
-            if (aPXCodeplug != null)
+            APXCodeplug apxCodeplug = ContextForWriteTargetHelper.GetTargetCodeplug(contextForWriteTarget) as APXCodeplug;
+            if (apxCodeplug != null)
             {
-                return aPXCodeplug.FirmwareVersion;
+                return apxCodeplug.FirmwareVersion;
             }
             return null;
         }

@@ -8,22 +8,22 @@ namespace ASTRO.CMDBLL.SpecialLogic
         public ASTROMVOInfo(IBLDocument doc)
         {
             bool isConventionalOnly = false;
-            var vRRootConsole = ((INodePath)doc.Root).GetRecSetOfTopLevel("VirtualRadioOptions");
-            var vRModelConsole = ((INodePath)doc.Root).GetRecSetOfTopLevel("VirtualRadioModel");
-            if (vRRootConsole != null && vRModelConsole != null &&
-                vRRootConsole.Children.Length > 0 && vRModelConsole.Children.Length > 0)
+            var radioOptions = doc.Root.GetRecSetOfTopLevel("VirtualRadioOptions");
+            var radioModel = doc.Root.GetRecSetOfTopLevel("VirtualRadioModel");
+            if (radioOptions != null && radioModel != null &&
+                radioOptions.Children.Length > 0 && radioModel.Children.Length > 0)
             {
-                var modelNumber = ((BL.Core.Interface.IStrField)vRModelConsole[0].GetChild("RadInfoGeneralModelNumber_A8539")).Value;
-                var flashCodeString = ((BL.Core.Interface.IStrField)vRRootConsole[0].GetChild("RadInfoFLASHportFLASHcode_A8132")).Value;
+                var modelNumber = ((IStrField)radioModel[0].GetChild("RadInfoGeneralModelNumber_A8539")).Value;
+                var flashCodeString = ((IStrField)radioOptions[0].GetChild("RadInfoFLASHportFLASHcode_A8132")).Value;
                 isConventionalOnly = ASTROOperationsFactory.GetASTROOperationsInstance().IsConventionalOnly(modelNumber, flashCodeString);
             }
             this.IsConventionalOnly = isConventionalOnly;
 
-            var recSet6300168 = ((INodePath)doc.Root).GetRecSetOfTopLevel("CommonTypeIITrunkingSystem");
-            if (recSet6300168 != null && recSet6300168.TotalNum > 0)
+            var typeIISystems = doc.Root.GetRecSetOfTopLevel("CommonTypeIITrunkingSystem");
+            if (typeIISystems != null && typeIISystems.TotalNum > 0)
             {
-                var tempShuffledBandPlanBF = recSet6300168[0].GetField("TrkSysTypeIIChannelSetupShuffledBandPlan_A9128");
-                this.IsShuffleBand_TieroutOut = (tempShuffledBandPlanBF as BL.Core.Interface.INode).TieredOut;
+                var shuffledBandPlanField = typeIISystems[0].GetField("TrkSysTypeIIChannelSetupShuffledBandPlan_A9128");
+                this.IsShuffleBand_TieroutOut = shuffledBandPlanField.TieredOut;
             }
             else
             {

@@ -13,16 +13,16 @@ namespace ASTRO.CMDBLL.SpecialLogic
         public CommonTypeIIRadioSystemInfoList(IBLDocument doc)
             : base()
         {
-            foreach (IRecord record in ((INodePath)doc.Root).GetRecSetOfTopLevel("CommonTypeIITrunkingSystem"))
+            foreach (IRecord record in doc.Root.GetRecSetOfTopLevel("CommonTypeIITrunkingSystem"))
             {
-                var fneRefField = ((INodePath)record).GetField("TrkSysFixedNetworkEquipment_42165") as IRefField;
-                var tempSys2ID = (((INodePath)fneRefField.SelRecord).GetField("TrkSysGeneralSystemID_A9239") as IIntegerField).Value;
-                var tempShuffledBandPlanBF = ((INodePath)record).GetField("TrkSysTypeIIChannelSetupShuffledBandPlan_A9128") as IBoolField;
+                var fneRefField = record.GetField("TrkSysFixedNetworkEquipment_42165") as IRefField;
+                var systemID = (fneRefField.SelRecord.GetField("TrkSysGeneralSystemID_A9239") as IIntegerField).Value;
+                var shuffledBandPlanField = record.GetField("TrkSysTypeIIChannelSetupShuffledBandPlan_A9128") as IBoolField;
                 CommonTypeIIRadioSystemInfo info = new CommonTypeIIRadioSystemInfo
                 {
-                    TrkSysID = tempSys2ID,
-                    ShuffledBandPlan = tempShuffledBandPlanBF.Value,
-                    ShuffledBandPlan_Tierout = ((INode)tempShuffledBandPlanBF).TieredOut,
+                    TrkSysID = systemID,
+                    ShuffledBandPlan = shuffledBandPlanField.Value,
+                    ShuffledBandPlan_Tierout = shuffledBandPlanField.TieredOut,
                 };
                 this.Add(info);
             }
