@@ -77,7 +77,7 @@ namespace ASTRO.CMDBLL.SpecialLogic
         public override List<ValidationField> PopulateUpgradeValidationFields(PbaObject pba, ContextForWriteTarget contextForWriteTarget, int? changeIndicator, ProductFamily productFamily, DeviceInfo devInfo)
         {
             List<ValidationField> validationFields;
-            if (!((changeIndicator & (int)0x10) == 0x0 && (changeIndicator & (int)0x2) == 0x2))
+            if (!((changeIndicator & (int)WriteChangeIndicator.SWITCH) == 0x0 && (changeIndicator & (int)WriteChangeIndicator.UPGRADE) == (int)WriteChangeIndicator.UPGRADE))
             {
                 validationFields = PopulateUpgardeWriteValidationFieldList(pba, contextForWriteTarget, productFamily, devInfo);
             }
@@ -133,7 +133,7 @@ namespace ASTRO.CMDBLL.SpecialLogic
             APXCodeplug apxCodeplug = targetCodeplug as APXCodeplug;
             ValidationMethod vm = ValidationMethod.RuleEngine;
 
-            bool isFlashPortTarget = (targetCodeplug.ChangeIndicator & (int)0x10) == 0x0 && (targetCodeplug.ChangeIndicator & (int)0x2) == 0x2;
+            bool isFlashPortTarget = (targetCodeplug.ChangeIndicator & (int)WriteChangeIndicator.SWITCH) == 0x0 && (targetCodeplug.ChangeIndicator & (int)WriteChangeIndicator.UPGRADE) == (int)WriteChangeIndicator.UPGRADE;
 
             if (!isFlashPortTarget || (apxCodeplug.ExtendedFlags & (int)ASTROExtendedFlagsBit.UpgradeWithPivot) == 0)
             {
@@ -157,7 +157,7 @@ namespace ASTRO.CMDBLL.SpecialLogic
                 if (adi.RadioBBFSuiteVersion != "" && adi.RadioBBFSuiteVersion != null) //RadioBBFSuiteVersion not blank.
                 {
                     string targetFirmwareVersion = string.Empty;
-                    string widebandVersion = ((AstroDeviceInfo)deviceInfo).RadioBBFSuiteVersion;
+                    string widebandVersion = adi.RadioBBFSuiteVersion;
                     targetFirmwareVersion = astroFirmware.SoftwareVersion;
                     if (VersionComparator.CompareVersions(targetFirmwareVersion, widebandVersion) > 0)
                     {
@@ -169,14 +169,14 @@ namespace ASTRO.CMDBLL.SpecialLogic
                 }
                 else// RadioBBFSuiteVersion is blank/null and targetFirmware is legancy version
                 {
-                    string currentFirmwareVersion = ((AstroDeviceInfo)deviceInfo).SoftwareVersion;
-                    string currentDspVersion = ((AstroDeviceInfo)deviceInfo).DspVersion;
-                    string currentMaceVersion = ((AstroDeviceInfo)deviceInfo).MaceFlashVersion;
-                    string currentPsdtVersion = ((AstroDeviceInfo)deviceInfo).PsdtVersion;
-                    string currentOptBrdHwHostVer = ((AstroDeviceInfo)deviceInfo).OptionBoardHardwareHostVersion;
-                    string currentCnsletBoardHardwareHostVer = ((AstroDeviceInfo)deviceInfo).ConsoletteBoardHardwareHostVersion;
-                    string currentOptBrdHwType = ((AstroDeviceInfo)deviceInfo).OptionBoardHardwareType;
-                    string currentConsoletteBoardHardwareType = ((AstroDeviceInfo)deviceInfo).ConsoletteBoardHardwareType;
+                    string currentFirmwareVersion = adi.SoftwareVersion;
+                    string currentDspVersion = adi.DspVersion;
+                    string currentMaceVersion = adi.MaceFlashVersion;
+                    string currentPsdtVersion = adi.PsdtVersion;
+                    string currentOptBrdHwHostVer = adi.OptionBoardHardwareHostVersion;
+                    string currentCnsletBoardHardwareHostVer = adi.ConsoletteBoardHardwareHostVersion;
+                    string currentOptBrdHwType = adi.OptionBoardHardwareType;
+                    string currentConsoletteBoardHardwareType = adi.ConsoletteBoardHardwareType;
 
                     string targetFirmwareVersion = astroFirmware.SoftwareVersion;
                     string targetDspVersion = astroFirmware.DspVersion;
@@ -188,18 +188,18 @@ namespace ASTRO.CMDBLL.SpecialLogic
                     string newOptBrdHwFileType = string.Empty;
                     string newConBrdHwFileType = string.Empty;
 
-                    if (((AstroDeviceInfo)deviceInfo).OptionBoardHardwareNotPresentFlag == false && string.IsNullOrEmpty(((AstroDeviceInfo)deviceInfo).OptionBoardHardwareType))
+                    if (adi.OptionBoardHardwareNotPresentFlag == false && string.IsNullOrEmpty(adi.OptionBoardHardwareType))
                     {
                         newOptBrdHwFileType = UpgradeFileDefinitions.OB01_BRD;
                     }
-                    else if (((AstroDeviceInfo)deviceInfo).OptionBoardHardwareNotPresentFlag == false)
+                    else if (adi.OptionBoardHardwareNotPresentFlag == false)
                     {
-                        newOptBrdHwFileType = ((AstroDeviceInfo)deviceInfo).OptionBoardHardwareType;
+                        newOptBrdHwFileType = adi.OptionBoardHardwareType;
                     }
 
-                    if (!string.IsNullOrEmpty(((AstroDeviceInfo)deviceInfo).ConsoletteBoardHardwareType))
+                    if (!string.IsNullOrEmpty(adi.ConsoletteBoardHardwareType))
                     {
-                        newConBrdHwFileType = ((AstroDeviceInfo)deviceInfo).ConsoletteBoardHardwareType;
+                        newConBrdHwFileType = adi.ConsoletteBoardHardwareType;
                     }
 
                     string typeHostFirmware = string.Empty;
@@ -215,10 +215,10 @@ namespace ASTRO.CMDBLL.SpecialLogic
                         {
                             AstroMemoryImage imageHost = new AstroMemoryImage(RadioImage.UpdateFileType.HostFirmware, targetedFirmwareFileUuid, typeHostFirmware);
                             uddata.MemoryImages.Add(imageHost);
-                            ((AstroDeviceInfo)deviceInfo).SoftwareVersion = targetFirmwareVersion;
+                            adi.SoftwareVersion = targetFirmwareVersion;
                             AstroMemoryImage imageDsp = new AstroMemoryImage(RadioImage.UpdateFileType.DSPFirmware, targetedFirmwareFileUuid, typeDspFirmware);
                             uddata.MemoryImages.Add(imageDsp);
-                            ((AstroDeviceInfo)deviceInfo).DspVersion = targetDspVersion;
+                            adi.DspVersion = targetDspVersion;
                         }
                     }
                     else
@@ -241,13 +241,13 @@ namespace ASTRO.CMDBLL.SpecialLogic
                         {
                             AstroMemoryImage imageHost = new AstroMemoryImage(RadioImage.UpdateFileType.HostFirmware, targetedFirmwareFileUuid, typeHostFirmware);
                             uddata.MemoryImages.Add(imageHost);
-                            ((AstroDeviceInfo)deviceInfo).SoftwareVersion = targetFirmwareVersion;
+                            adi.SoftwareVersion = targetFirmwareVersion;
                             AstroMemoryImage imageDsp = new AstroMemoryImage(RadioImage.UpdateFileType.DSPFirmware, targetedFirmwareFileUuid, typeDspFirmware);
                             uddata.MemoryImages.Add(imageDsp);
-                            ((AstroDeviceInfo)deviceInfo).DspVersion = targetDspVersion;
+                            adi.DspVersion = targetDspVersion;
                             AstroMemoryImage imagePsdt = new AstroMemoryImage(RadioImage.UpdateFileType.PSDTFile, targetedFirmwareFileUuid, typePsdt);
                             uddata.MemoryImages.Add(imagePsdt);
-                            ((AstroDeviceInfo)deviceInfo).PsdtVersion = targetPsdtVersion;
+                            adi.PsdtVersion = targetPsdtVersion;
                         }
                     }
 
@@ -258,8 +258,8 @@ namespace ASTRO.CMDBLL.SpecialLogic
                     {
                         AstroMemoryImage imageMaceFlash = new AstroMemoryImage(RadioImage.UpdateFileType.MACEFirmware, targetedFirmwareFileUuid, typeMaceFlash);
                         uddata.MemoryImages.Add(imageMaceFlash);
-                        ((AstroDeviceInfo)deviceInfo).MaceFlashVersion = targetMaceVersion;
-                        ((AstroDeviceInfo)deviceInfo).MaceSecureHardwareVersion = targetMaceVersion;
+                        adi.MaceFlashVersion = targetMaceVersion;
+                        adi.MaceSecureHardwareVersion = targetMaceVersion;
                     }
 
 
@@ -275,7 +275,7 @@ namespace ASTRO.CMDBLL.SpecialLogic
                             {
                                 AstroMemoryImage imgOptHwHostVer = new AstroMemoryImage(RadioImage.UpdateFileType.OptionBoard, targetedFirmwareFileUuid, newOptBrdHwFileType);
                                 uddata.MemoryImages.Add(imgOptHwHostVer);
-                                ((AstroDeviceInfo)deviceInfo).OptionBoardHardwareHostVersion = targetOptHwHosttVersion;
+                                adi.OptionBoardHardwareHostVersion = targetOptHwHosttVersion;
                             }
                         }
                         else if (newOptBrdHwFileType == UpgradeFileDefinitions.OB02_BRD)
@@ -298,7 +298,7 @@ namespace ASTRO.CMDBLL.SpecialLogic
                     {
                         AstroMemoryImage imgConHwHostVer = new AstroMemoryImage(RadioImage.UpdateFileType.ConsoletteBoard, targetedFirmwareFileUuid, newConBrdHwFileType);
                         uddata.MemoryImages.Add(imgConHwHostVer);
-                        ((AstroDeviceInfo)deviceInfo).ConsoletteBoardHardwareHostVersion = targetConBrdHwHostVersion;
+                        adi.ConsoletteBoardHardwareHostVersion = targetConBrdHwHostVersion;
                     }
                 }
             }
@@ -610,21 +610,21 @@ namespace ASTRO.CMDBLL.SpecialLogic
             {
                 bool isHardWare = false;
                 int offset = 0x0006;
-                const int SHIFT_BY_4 = 3;
-                const int SHIFT_BY_3 = 2;
+                const int HARDWARE_BIT_SHIFT = 3;
+                const int LEGACY_SW_BIT_SHIFT = 2;
                 const byte BITMASK = 0x01;
                 byte dataByte = blockData_D4[offset];
 
                 
                 int etbit = 0;
                 etbit = dataByte & 0x08;
-                etbit >>= SHIFT_BY_4;
+                etbit >>= HARDWARE_BIT_SHIFT;
                 isHardWare = (BITMASK == etbit);
 
                 bool isLegacySW = false;
                 etbit = 0;
                 etbit = dataByte & 0x04;
-                etbit >>= SHIFT_BY_3;
+                etbit >>= LEGACY_SW_BIT_SHIFT;
                 isLegacySW = (BITMASK == etbit);
 
                 if (isHardWare && !isLegacySW)
@@ -987,14 +987,14 @@ namespace ASTRO.CMDBLL.SpecialLogic
         {
             IListField lpBLField = Local_LPVA_Utility.GetLanguageBLField(doc);
             var LPID = lpBLField.Value;
-            var irec_virtualRadioModel = doc.Root.GetRecSetOfTopLevel("VirtualRadioModel")[0] as IRecord;
-            var irec_virtualRadioModel_RadInfoGeneralIsPortable = irec_virtualRadioModel.GetField("RadInfoGeneralIsPortable") as IBoolField;
-            var isPortable = irec_virtualRadioModel_RadInfoGeneralIsPortable.Value;
-            var _currentFirmwareVersion = codePlug.FirmwareVersion;
+            var virtualRadioModel = doc.Root.GetRecSetOfTopLevel("VirtualRadioModel")[0];
+            var isPortableField = virtualRadioModel.GetField("RadInfoGeneralIsPortable") as IBoolField;
+            var isPortable = isPortableField.Value;
+            var currentFirmwareVersion = codePlug.FirmwareVersion;
 
             //English
             if (LPID == LanguageSettingConsts.ID_ENGLISH.Key ||
-                !CommonUtility.ASTROLanguageUtility.Instance.IsFirmwareLPCompatible(LPID, _currentFirmwareVersion, isPortable))
+                !CommonUtility.ASTROLanguageUtility.Instance.IsFirmwareLPCompatible(LPID, currentFirmwareVersion, isPortable))
             {
                 pba.LanguagePackData = null;
             }
@@ -1046,16 +1046,16 @@ namespace ASTRO.CMDBLL.SpecialLogic
 
                     //set validation fields for language setting
                     List<ValidationField> validationFields = PopulateLanguageSettingValidationField(pba, null);
-                    for (int relatedLPsettingValidationFils_i = 0; relatedLPsettingValidationFils_i < validationFields.Count; relatedLPsettingValidationFils_i++)
+                    for (int i = 0; i < validationFields.Count; i++)
                     {
-                        validationFields[relatedLPsettingValidationFils_i].BypassValidateWiredJob = ValidateCode.NotValidate;
+                        validationFields[i].BypassValidateWiredJob = ValidateCode.NotValidate;
                     }
                     pba.ValidationFields.AddRange(validationFields);
 
 
                     LanguagePackData lcdata = new LanguagePackData(modelType);
-                    var pp = lpFilePackage == null ? string.Empty : lpFilePackage.FileUuid.HasValue ? lpFilePackage.FileUuid.Value.ToString() : string.Empty;
-                    lcdata.LanguagePacks.Add(new AstroFilePackInfo() { sourceFilePath = pp, isFlashPortUpgradeLP = false });
+                    var lpFileUuid = lpFilePackage == null ? string.Empty : lpFilePackage.FileUuid.HasValue ? lpFilePackage.FileUuid.Value.ToString() : string.Empty;
+                    lcdata.LanguagePacks.Add(new AstroFilePackInfo() { sourceFilePath = lpFileUuid, isFlashPortUpgradeLP = false });
                     pba.LanguagePackData = lcdata;
                     return;
                 }
@@ -1078,9 +1078,9 @@ namespace ASTRO.CMDBLL.SpecialLogic
             {
                 if (newLPID != CommonUtility.ASTROLanguageSelection.None)
                 {
-                    string _currentFirmwareVersion = currentCodeplug.FirmwareVersion;
+                    string currentFirmwareVersion = currentCodeplug.FirmwareVersion;
                     Regex reg = new Regex(@"(\d+\.\d+\.\d+)");
-                    if (reg.Match(_currentFirmwareVersion).Success && CommonUtility.ASTROLanguageUtility.Instance.IsSupportedLanguagePack(_currentFirmwareVersion, newLPID.ToString()))
+                    if (reg.Match(currentFirmwareVersion).Success && CommonUtility.ASTROLanguageUtility.Instance.IsSupportedLanguagePack(currentFirmwareVersion, newLPID.ToString()))
                     {
                         pba.ValidationFields.AddRange(PopulateLanguageSettingValidationField(pba, null));
                     }
@@ -1162,11 +1162,11 @@ namespace ASTRO.CMDBLL.SpecialLogic
             TargetPba.LanguagePackData = null;
 
             //if none, then populate PBA Info
-            var newLPID2 = ASTRO_ContextForWriteTargetHelper.SingleInstance.GetLanguageValue(contextForWriteTarget);
-            if (lpNotChanged && newLPID2 != CommonUtility.ASTROLanguageSelection.None)
+            var newLPID = ASTRO_ContextForWriteTargetHelper.SingleInstance.GetLanguageValue(contextForWriteTarget);
+            if (lpNotChanged && newLPID != CommonUtility.ASTROLanguageSelection.None)
             {
-                var tmpValiInfos2 = PopulateValidationLPInfosFromPBA(currentCodeplug);
-                TargetPba.ValidationInfos.AddRange(tmpValiInfos2);
+                var lpValidationInfos = PopulateValidationLPInfosFromPBA(currentCodeplug);
+                TargetPba.ValidationInfos.AddRange(lpValidationInfos);
             }
         }
 
@@ -1225,12 +1225,12 @@ namespace ASTRO.CMDBLL.SpecialLogic
 
             if (cruncherData.VAPackages != null)
             {
-                foreach (var pfg in cruncherData.VAPackages)
+                foreach (var package in cruncherData.VAPackages)
                 {
-                    if ((pfg is ASTROVoiceAnnouncement) && (pfg.RMFile != null))
+                    if ((package is ASTROVoiceAnnouncement) && (package.RMFile != null))
                     {
-                        pfg.RMFile = null;
-                        serverVAPackages.Add((pfg as ASTROVoiceAnnouncement).PackageName, pfg as ASTROVoiceAnnouncement);
+                        package.RMFile = null;
+                        serverVAPackages.Add((package as ASTROVoiceAnnouncement).PackageName, package as ASTROVoiceAnnouncement);
                     }
                 }
             }
@@ -1238,21 +1238,21 @@ namespace ASTRO.CMDBLL.SpecialLogic
             GetVoiceAnnouncements(cruncherData.Codeplug, doc, serverVAPackages);
 
             cruncherData.VAPackagesContent = new Dictionary<Package, byte[]>();
-            foreach (ASTROVoiceAnnouncement pfag in (cruncherData.Codeplug as APXCodeplug).ASTROVoiceAnnouncements)
+            foreach (ASTROVoiceAnnouncement voiceAnnouncement in (cruncherData.Codeplug as APXCodeplug).ASTROVoiceAnnouncements)
             {
-                if ((pfag.RMFile != null) && (!String.IsNullOrEmpty(pfag.RMFile.Url)))
+                if ((voiceAnnouncement.RMFile != null) && (!String.IsNullOrEmpty(voiceAnnouncement.RMFile.Url)))
                 {
                     try
                     {
-                        var content = File.ReadAllBytes(pfag.RMFile.Url);
-                        cruncherData.VAPackagesContent.Add(pfag, content);
+                        var content = File.ReadAllBytes(voiceAnnouncement.RMFile.Url);
+                        cruncherData.VAPackagesContent.Add(voiceAnnouncement, content);
                     }
                     finally
                     {
                         try
                         {
 
-                            File.Delete(pfag.RMFile.Url);
+                            File.Delete(voiceAnnouncement.RMFile.Url);
                         }
                         catch { }
 
@@ -1537,7 +1537,7 @@ namespace ASTRO.CMDBLL.SpecialLogic
         #region Device Info Property
         private object CheckNullOrEmpty(string p)
         {
-            return String.IsNullOrEmpty(p) ? null : (object)p;
+            return String.IsNullOrEmpty(p) ? null : p;
         }
 
         public override void UpdateField_DeviceInfoToDoc(DeviceInfo deviceInfo, IBLDocument docWithConfigAndRadio)
@@ -1624,13 +1624,13 @@ namespace ASTRO.CMDBLL.SpecialLogic
         {
             string fieldValue = blField.StrValueCultureInsensitive;
             AstroDeviceInfo adi = deviceInfo as AstroDeviceInfo;
-            PropertyInfo uInfo = typeof(AstroDeviceInfo).GetProperty(PropertyName);
+            PropertyInfo propertyInfo = typeof(AstroDeviceInfo).GetProperty(PropertyName);
             string tobeSeted = null;
             if (fieldValue != NA)
             {
                 tobeSeted = fieldValue;
             }
-            uInfo.SetValue(adi, tobeSeted);
+            propertyInfo.SetValue(adi, tobeSeted);
         }
 
 
@@ -1645,71 +1645,71 @@ namespace ASTRO.CMDBLL.SpecialLogic
                 return;
 
             AstroDeviceInfo adi = deviceInfo as AstroDeviceInfo;
-            Dictionary<string, KeyValuePair<string, UFD>> radioInfoToBeChanged_IncludeNA = new Dictionary<string, KeyValuePair<string, UFD>>()
+            Dictionary<string, KeyValuePair<string, DeviceInfoFieldConverter>> radioInfoToBeChanged_IncludeNA = new Dictionary<string, KeyValuePair<string, DeviceInfoFieldConverter>>()
             {
                 
                 {
                     "RadInfoGeneralElectronicSerialNumber_A41744",
-                    new KeyValuePair<string, UFD>(PropertyHelper.GetPropertyName(()=> adi.ESN), ESNConverter)
+                    new KeyValuePair<string, DeviceInfoFieldConverter>(PropertyHelper.GetPropertyName(()=> adi.ESN), ESNConverter)
                 },
                 {
                     "RadInfoGeneralBootloaderVersion_A7567",
-                    new KeyValuePair<string, UFD>(PropertyHelper.GetPropertyName(()=> adi.BootloaderVersion),null)
+                    new KeyValuePair<string, DeviceInfoFieldConverter>(PropertyHelper.GetPropertyName(()=> adi.BootloaderVersion),null)
                 },
                 {
                     "RadInfoGeneralDSPVersion_A7892",
-                    new KeyValuePair<string, UFD>(PropertyHelper.GetPropertyName(()=> adi.DspVersion),null)
+                    new KeyValuePair<string, DeviceInfoFieldConverter>(PropertyHelper.GetPropertyName(()=> adi.DspVersion),null)
                 },
                 {
                     "RadInfoGeneralPSDTVersion_A8768",
-                    new KeyValuePair<string, UFD>(PropertyHelper.GetPropertyName(()=> adi.PsdtVersion),null)
+                    new KeyValuePair<string, DeviceInfoFieldConverter>(PropertyHelper.GetPropertyName(()=> adi.PsdtVersion),null)
                 },
                 {
                     "RadInfoGeneralTuningVersion_A9509",
-                    new KeyValuePair<string, UFD>(PropertyHelper.GetPropertyName(()=> adi.TuneVersion),null)
+                    new KeyValuePair<string, DeviceInfoFieldConverter>(PropertyHelper.GetPropertyName(()=> adi.TuneVersion),null)
                 },
                 {
                     "RadInfoGeneralUCMVersion_A9591",
-                    new KeyValuePair<string, UFD>(PropertyHelper.GetPropertyName(()=> adi.MaceFlashVersion),null)
+                    new KeyValuePair<string, DeviceInfoFieldConverter>(PropertyHelper.GetPropertyName(()=> adi.MaceFlashVersion),null)
                 },
                 {
                     "RadInfoGeneralSecureHardwareType",
-                    new KeyValuePair<string, UFD>(PropertyHelper.GetPropertyName(()=> adi.MaceSecureHardwareType),null)
+                    new KeyValuePair<string, DeviceInfoFieldConverter>(PropertyHelper.GetPropertyName(()=> adi.MaceSecureHardwareType),null)
                 },
                 {
                     "RadInfoGeneralSecureHardwareVersion",
-                    new KeyValuePair<string, UFD>(PropertyHelper.GetPropertyName(()=> adi.MaceSecureHardwareVersion),null)
+                    new KeyValuePair<string, DeviceInfoFieldConverter>(PropertyHelper.GetPropertyName(()=> adi.MaceSecureHardwareVersion),null)
                 },
                 {
                     "RadInfoOptionExpansionBoardBoardFirmwareVersion_A37048",
-                    new KeyValuePair<string, UFD>(PropertyHelper.GetPropertyName(()=> adi.OptionBoardHardwareHostVersion),null)
+                    new KeyValuePair<string, DeviceInfoFieldConverter>(PropertyHelper.GetPropertyName(()=> adi.OptionBoardHardwareHostVersion),null)
                 },
                 {
                     "RadInfoOptionExpansionBoardBoardName_A37549",
-                    new KeyValuePair<string, UFD>(PropertyHelper.GetPropertyName(()=> adi.OptionBoardName),null)
+                    new KeyValuePair<string, DeviceInfoFieldConverter>(PropertyHelper.GetPropertyName(()=> adi.OptionBoardName),null)
                 },
                 {
                     "RadInfoOptionExpansionBoardBoardType_A37049",
-                    new KeyValuePair<string, UFD>(PropertyHelper.GetPropertyName(()=> adi.OptionBoardHardwareType),null)
+                    new KeyValuePair<string, DeviceInfoFieldConverter>(PropertyHelper.GetPropertyName(()=> adi.OptionBoardHardwareType),null)
                 }
             };
 
-            Dictionary<string, KeyValuePair<string, UFD>> radioInfoToBeChanged_SpecialString = new Dictionary<string, KeyValuePair<string, UFD>>()
+            Dictionary<string, KeyValuePair<string, DeviceInfoFieldConverter>> radioInfoToBeChanged_SpecialString = new Dictionary<string, KeyValuePair<string, DeviceInfoFieldConverter>>()
             {   
                 {
                     "RadInfoGeneralFirmwareVersion_A8124",
-                    new KeyValuePair<string, UFD>(PropertyHelper.GetPropertyName(()=> adi.SoftwareVersion),null)
+                    new KeyValuePair<string, DeviceInfoFieldConverter>(PropertyHelper.GetPropertyName(()=> adi.SoftwareVersion),null)
                 }
             };
 
             IRecord deviceInfoRecord = (doc.CurRadio.GetChild("DeviceInfo") as IRecSet)[0];
-            foreach (KeyValuePair<string, KeyValuePair<string, UFD>> item in radioInfoToBeChanged_IncludeNA)
+            foreach (KeyValuePair<string, KeyValuePair<string, DeviceInfoFieldConverter>> item in radioInfoToBeChanged_IncludeNA)
             {
                 IField blField = deviceInfoRecord.GetField(item.Key);
                 UpdateDeviceInfoField(item, deviceInfo, blField);
             }
 
-            foreach (KeyValuePair<string, KeyValuePair<string, UFD>> item in radioInfoToBeChanged_SpecialString)
+            foreach (KeyValuePair<string, KeyValuePair<string, DeviceInfoFieldConverter>> item in radioInfoToBeChanged_SpecialString)
             {
                 IField blField = doc.CurRadio.GetField(item.Key);
                 UpdateDeviceInfoField(item, deviceInfo, blField);
@@ -1717,7 +1717,7 @@ namespace ASTRO.CMDBLL.SpecialLogic
         }
         #endregion
 
-        private delegate void UFD(IField blField, string PropertyName, DeviceInfo deviceInfo);
+        private delegate void DeviceInfoFieldConverter(IField blField, string PropertyName, DeviceInfo deviceInfo);
         public override void PopulateDBColumnsFromDeviceInfo(CruncherData jpData, DeviceInfo devInfo)
         {
             var adi = devInfo as AstroDeviceInfo;
@@ -1729,10 +1729,10 @@ namespace ASTRO.CMDBLL.SpecialLogic
 
         #region Wirting and Validation Helper
 
-        private void UpdateDeviceInfoField(KeyValuePair<string, KeyValuePair<string, UFD>> fieldandValue, DeviceInfo deviceInfo, IField field)
+        private void UpdateDeviceInfoField(KeyValuePair<string, KeyValuePair<string, DeviceInfoFieldConverter>> fieldandValue, DeviceInfo deviceInfo, IField field)
         {
             string PropertyName = fieldandValue.Value.Key;
-            UFD convertToStr = fieldandValue.Value.Value;
+            DeviceInfoFieldConverter convertToStr = fieldandValue.Value.Value;
             if (convertToStr != null)
             {
                 convertToStr(field, PropertyName, deviceInfo);
