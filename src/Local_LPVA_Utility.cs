@@ -46,14 +46,13 @@ namespace ASTRO.CMDBLL.SpecialLogic
                 foreach (var r in rs)
                 {
                     string vaName = (r.GetField("VoiceFileName_A21220") as IStrField).Value;
-                    var q1 = vaContent.Where(t => (t.Key as Pritatro.CommonCPS.Server.EntityModel.ASTROVoiceAnnouncement).PackageName.ToUpperInvariant() == vaName.ToUpperInvariant())
-                        .Select(p => new KeyValuePair<Pritatro.CommonCPS.Server.EntityModel.Package,byte[]>(p.Key, p.Value))
+                    var vaEntry = vaContent.Where(t => (t.Key as Pritatro.CommonCPS.Server.EntityModel.ASTROVoiceAnnouncement).PackageName.ToUpperInvariant() == vaName.ToUpperInvariant())
                         .FirstOrDefault();
 
-                    if (q1.Key != null)
+                    if (vaEntry.Key != null)
                     {
-                        (r.GetField("VoiceFileDuration") as IIntegerField).Value = (q1.Key as Pritatro.CommonCPS.Server.EntityModel.ASTROVoiceAnnouncement).Duration.HasValue ? (q1.Key as Pritatro.CommonCPS.Server.EntityModel.ASTROVoiceAnnouncement).Duration.Value : 0;
-                        byte[] content = q1.Value;
+                        (r.GetField("VoiceFileDuration") as IIntegerField).Value = (vaEntry.Key as Pritatro.CommonCPS.Server.EntityModel.ASTROVoiceAnnouncement).Duration.HasValue ? (vaEntry.Key as Pritatro.CommonCPS.Server.EntityModel.ASTROVoiceAnnouncement).Duration.Value : 0;
+                        byte[] content = vaEntry.Value;
                         if (content != null)
                         {
                             string temporaryFilePath = string.Empty;

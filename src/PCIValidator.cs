@@ -833,8 +833,8 @@ namespace ASTRO.CMDBLL.SpecialLogic
             }
 
             bool radInfoFlag = bool.Parse(GetFieldValueFromCurrentPBA(pciField));
-            IBoolField extendedUHFFlag = _virtualRadioOptionRecord.GetField(pciField) as IBoolField;
-            if (extendedUHFFlag.Value != radInfoFlag)
+            IBoolField extended700MHzFlag = _virtualRadioOptionRecord.GetField(pciField) as IBoolField;
+            if (extended700MHzFlag.Value != radInfoFlag)
             {
                 throw new CommonException(CommonErrorCode.ExtendedFrequencyRangeFlag_IN_PCI_NOT_MATCH_WITH_FPS);
             }
